@@ -3,12 +3,12 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using KRlEdnfoBD;
 
 namespace KRlEdnfoBD.Tests
 {
 	/// <summary>
-	/// Runs the app server stand-in as its own process on a free loopback port.
+	/// Runs the app server stand-in as its own process on a free loopback port. Its tests hold one
+	/// session at a time, as the stand-in serves one client at a time.
 	/// </summary>
 	public sealed class AppServerProcess : IDisposable
 	{

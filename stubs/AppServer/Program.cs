@@ -1,5 +1,7 @@
 // Stand-in for the application server, which cannot be had here: a plain host of IKRlEdnfoWCF that
 // only lets the library's code run. It hands back what it is sent and logs each call to the console.
+// Under Mono its net.tcp host can stop taking connections when two sessions overlap (seen here), so it
+// serves one client at a time.
 using System;
 using System.Collections.Generic;
 using System.Linq;
