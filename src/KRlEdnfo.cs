@@ -231,7 +231,7 @@ namespace KRlEdnfoBD
 
 		/// <summary>
 		/// Returns 1 on failure, as InicializaServer treats it. A lost connection or timeout is not
-		/// thrown; it returns 0 with the message in p_txtError and p_data_out set to 0.
+		/// thrown; it returns 1 with the message in p_txtError and p_data_out set to 0.
 		/// </summary>
 		public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
 		{
@@ -253,12 +253,12 @@ namespace KRlEdnfoBD
 				p_data_out = 0;
 				p_txtError = e.Message;
 
-				return 0;
+				return 1;
 			} catch (TimeoutException e) {
 				p_data_out = 0;
 				p_txtError = e.Message;
 
-				return 0;
+				return 1;
 			} catch (Exception e) {
 				throw new COMException(e.Message);
 			}
@@ -478,6 +478,10 @@ namespace KRlEdnfoBD
 		{
 			g_valueA = valueA;
 			g_valueB = valueB;
+
+			if (com != null) {
+				((IClientChannel)com).Abort();
+			}
 
 			com = new ServiceWrapper<IKRlEdnfoWCF>(valueA, valueB).Channel;
 		}

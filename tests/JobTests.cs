@@ -256,14 +256,14 @@ namespace KRlEdnfoBD.Tests
 		}
 
 		[Fact]
-		public void LostConnection_ProgramLoginReturnsZeroWithMessage()
+		public void LostConnection_ProgramLoginReturnsOneWithMessage()
 		{
 			object data;
 			string error;
 
 			using (var client = server.SignedIn()) {
 				server.Restart();
-				Assert.Equal(0, client.ProgramLogin(new object[] { "admin", "clave" }, out data, out error));
+				Assert.Equal(1, client.ProgramLogin(new object[] { "admin", "clave" }, out data, out error));
 				Assert.Equal(0, data);
 				Assert.NotEmpty(error);
 			}
