@@ -28,8 +28,8 @@ namespace KRlEdnfoBD
 		private object g_data_in;
 		private object g_data_out;
 		private string g_Txterror;
-		private string g_valueA;
-		private string g_valueB;
+		private string g_host;
+		private string g_port;
 
 		/// <summary>
 		/// On a lost connection or timeout this reconnects, logs in again and retries once; a
@@ -458,7 +458,7 @@ namespace KRlEdnfoBD
 		private void InicializaServer()
 		{
 
-			Set_Appserver(g_valueA, g_valueB);
+			Set_Appserver(g_host, g_port);
 
 			// Login must follow the new channel because the contract requires a session, and a new
 			// channel starts a new session.
@@ -476,8 +476,8 @@ namespace KRlEdnfoBD
 		/// </summary>
 		public void Set_Appserver(string valueA, string valueB)
 		{
-			g_valueA = valueA;
-			g_valueB = valueB;
+			g_host = valueA;
+			g_port = valueB;
 
 			if (com != null) {
 				((IClientChannel)com).Abort();

@@ -8,15 +8,15 @@ using System.ServiceModel.Description;
 namespace KactusDiscovery
 {
 	/// <summary>
-	/// Opens a session channel to the application server: valueA is its host name, valueB its port.
+	/// Opens a session channel to the application server at host and port.
 	/// </summary>
 	public class ServiceWrapper<T>
 	{
 		public T Channel { get; private set; }
 
-		public ServiceWrapper(string valueA, string valueB)
+		public ServiceWrapper(string host, string port)
 		{
-			var address = new EndpointAddress(string.Format("net.tcp://{0}:{1}/{2}", valueA, valueB, typeof(T).Name));
+			var address = new EndpointAddress(string.Format("net.tcp://{0}:{1}/{2}", host, port, typeof(T).Name));
 			var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), address);
 
 			KnownTypesSerializerBehavior.Apply(factory.Endpoint.Contract);
