@@ -238,13 +238,13 @@ namespace KRlEdnfoBD
 			try {
 				// Stored before the call so even a failed login is what a later reconnect replays.
 				g_data_in = p_data_in;
-				object[] arg = (object[])p_data_in;
-				object[] arg2;
+				object[] arrDataIn = (object[])p_data_in;
+				object[] arrDataOut;
 				int res;
 
-				res = com.ProgramLogin(arg, out arg2, out p_txtError);
+				res = com.ProgramLogin(arrDataIn, out arrDataOut, out p_txtError);
 
-				p_data_out = arg2;
+				p_data_out = arrDataOut;
 
 				return res;
 			} catch (FaultException e) {
@@ -277,12 +277,12 @@ namespace KRlEdnfoBD
 			}
 
 			try {
-				object[] arg2;
+				object[] arrDataOut;
 				int res;
 
-				res = com.Generic(arrParams, out arg2);
+				res = com.Generic(arrParams, out arrDataOut);
 
-				pDataOUT = arg2;
+				pDataOUT = arrDataOut;
 
 				return res;
 			} catch (FaultException e) {
@@ -329,12 +329,12 @@ namespace KRlEdnfoBD
 		public void BuscarPathProgramaArreglo(object pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out object pDataOUT)
 		{
 			try {
-				object[] param = (object[])pArrPrograma;
-				object[] arg4;
+				object[] arrPrograma = (object[])pArrPrograma;
+				object[] arrDataOut;
 
-				com.BuscarPathProgramaArreglo(param, pStParams, pStTipUsua, pStCodUsua, out arg4);
+				com.BuscarPathProgramaArreglo(arrPrograma, pStParams, pStTipUsua, pStCodUsua, out arrDataOut);
 				
-				pDataOUT = arg4;
+				pDataOUT = arrDataOut;
 			} catch (FaultException e) {
 				throw new COMException(e.Message);
 			} catch (CommunicationException e) {
@@ -349,10 +349,10 @@ namespace KRlEdnfoBD
 		public int GenerarRMT(object pDataIN)
 		{
 			try {
-				object[] param = (object[])pDataIN;
+				object[] arrDataIn = (object[])pDataIN;
 				int res;
 
-				res = com.GenerarRMT(param);
+				res = com.GenerarRMT(arrDataIn);
 
 				return res;
 			} catch (FaultException e) {
@@ -369,9 +369,9 @@ namespace KRlEdnfoBD
 		public void AsignaEmpresa(object pDataIN)
 		{
 			try {
-				object[] param = (object[])pDataIN;
+				object[] arrDataIn = (object[])pDataIN;
 
-				com.AsignaEmpresa(param);
+				com.AsignaEmpresa(arrDataIn);
 			} catch (FaultException e) {
 				throw new COMException(e.Message);
 			} catch (CommunicationException e) {
@@ -385,16 +385,16 @@ namespace KRlEdnfoBD
 
 		public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
 		{
-			object[] arg1;
+			object[] arrData;
 			int result;
 
 			try {
-				arg1 = (object[])pDataIN;
-				// arg1 is reused for the output, so each retry casts pDataIN again rather than
+				arrData = (object[])pDataIN;
+				// arrData is reused for the output, so each retry casts pDataIN again rather than
 				// sending the previous result.
-				result = com.EjecutarSQL(arg1, out arg1, out pStError);
+				result = com.EjecutarSQL(arrData, out arrData, out pStError);
 
-				pDataOUT = arg1;
+				pDataOUT = arrData;
 
 				return result;
 			} catch (FaultException e) {
@@ -402,19 +402,19 @@ namespace KRlEdnfoBD
 			} catch (CommunicationException) {
 				InicializaServer();
 
-				arg1 = (object[])pDataIN;
-				result = com.EjecutarSQL(arg1, out arg1, out pStError);
+				arrData = (object[])pDataIN;
+				result = com.EjecutarSQL(arrData, out arrData, out pStError);
 
-				pDataOUT = arg1;
+				pDataOUT = arrData;
 
 				return result;
 			} catch (TimeoutException) {
 				InicializaServer();
 
-				arg1 = (object[])pDataIN;
-				result = com.EjecutarSQL(arg1, out arg1, out pStError);
+				arrData = (object[])pDataIN;
+				result = com.EjecutarSQL(arrData, out arrData, out pStError);
 
-				pDataOUT = arg1;
+				pDataOUT = arrData;
 
 				return result;
 			} catch (Exception e) {
@@ -425,13 +425,13 @@ namespace KRlEdnfoBD
 		public int DiviPol(object pDataIn, out object pDataOut, out string pStError)
 		{
 			try {
-				object[] arg1 = (object[])pDataIn;
-				object[] arg2;
+				object[] arrDataIn = (object[])pDataIn;
+				object[] arrDataOut;
 				int result;
 
-				result = com.DiviPol(arg1, out arg2, out pStError);
+				result = com.DiviPol(arrDataIn, out arrDataOut, out pStError);
 
-				pDataOut = arg2;
+				pDataOut = arrDataOut;
 
 				return result;
 			} catch (FaultException e) {
