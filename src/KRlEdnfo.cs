@@ -40,7 +40,7 @@ namespace KRlEdnfoBD
 			object o;
 
 			try {
-				o = (com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData));
+				o = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
 				// A null result is handed back as DBNull.Value.
 				if (o == null) {
@@ -94,7 +94,7 @@ namespace KRlEdnfoBD
 
 			// The contract takes object[], so a single non-array value is wrapped, e.g. 5 becomes
 			// { 5 }.
-			if ((Params is object[]) && !(Params is DBNull)) {
+			if (Params is object[]) {
 				arrParams = (object[])Params;
 			} else {
 				arrParams = new object[1];
@@ -238,11 +238,10 @@ namespace KRlEdnfoBD
 			try {
 				// Stored before the call so even a failed login is what a later reconnect replays.
 				g_data_in = p_data_in;
-				object[] arrDataIn = (object[])p_data_in;
 				object[] arrDataOut;
 				int res;
 
-				res = com.ProgramLogin(arrDataIn, out arrDataOut, out p_txtError);
+				res = com.ProgramLogin((object[])p_data_in, out arrDataOut, out p_txtError);
 
 				p_data_out = arrDataOut;
 
@@ -329,10 +328,9 @@ namespace KRlEdnfoBD
 		public void BuscarPathProgramaArreglo(object pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out object pDataOUT)
 		{
 			try {
-				object[] arrPrograma = (object[])pArrPrograma;
 				object[] arrDataOut;
 
-				com.BuscarPathProgramaArreglo(arrPrograma, pStParams, pStTipUsua, pStCodUsua, out arrDataOut);
+				com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out arrDataOut);
 				
 				pDataOUT = arrDataOut;
 			} catch (FaultException e) {
@@ -349,12 +347,7 @@ namespace KRlEdnfoBD
 		public int GenerarRMT(object pDataIN)
 		{
 			try {
-				object[] arrDataIn = (object[])pDataIN;
-				int res;
-
-				res = com.GenerarRMT(arrDataIn);
-
-				return res;
+				return com.GenerarRMT((object[])pDataIN);
 			} catch (FaultException e) {
 				throw new COMException(e.Message);
 			} catch (CommunicationException e) {
@@ -369,9 +362,7 @@ namespace KRlEdnfoBD
 		public void AsignaEmpresa(object pDataIN)
 		{
 			try {
-				object[] arrDataIn = (object[])pDataIN;
-
-				com.AsignaEmpresa(arrDataIn);
+				com.AsignaEmpresa((object[])pDataIN);
 			} catch (FaultException e) {
 				throw new COMException(e.Message);
 			} catch (CommunicationException e) {
@@ -425,11 +416,10 @@ namespace KRlEdnfoBD
 		public int DiviPol(object pDataIn, out object pDataOut, out string pStError)
 		{
 			try {
-				object[] arrDataIn = (object[])pDataIn;
 				object[] arrDataOut;
 				int result;
 
-				result = com.DiviPol(arrDataIn, out arrDataOut, out pStError);
+				result = com.DiviPol((object[])pDataIn, out arrDataOut, out pStError);
 
 				pDataOut = arrDataOut;
 
