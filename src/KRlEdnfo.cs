@@ -27,7 +27,7 @@ namespace KRlEdnfoBD
 		/// </summary>
 		private object g_data_in;
 		private object g_data_out;
-		private string g_Txterror;
+		private string g_txtError;
 		private string g_host;
 		private string g_port;
 
@@ -452,8 +452,8 @@ namespace KRlEdnfoBD
 
 			// Login must follow the new channel because the contract requires a session, and a new
 			// channel starts a new session.
-			if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1) {
-				throw new COMException(g_Txterror);
+			if (ProgramLogin(g_data_in, out g_data_out, out g_txtError) == 1) {
+				throw new COMException(g_txtError);
 			}
 		}
 
